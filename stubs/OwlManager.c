@@ -2,7 +2,7 @@
  * Stand-in for the native OWL manager, OwlManager.dll, which these machines do not have.
  * Only the calls that CymeRio.OwlDotNetModule makes. It keeps one worker per thread and writes
  * each call as one line to the file named by OWL_MANAGER_LOG, else to stderr.
- * Strings arrive as UTF-16, as Mono passes CharSet.Unicode, and are written as UTF-8.
+ * Strings arrive as UTF-16, as Mono passes CharSet.Unicode, and are written as UTF-8, line breaks as spaces.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -40,7 +40,7 @@ static void writeLine(const char *kind, const uint16_t *text)
                 c = 0x10000 + ((c - 0xD800) << 10) + (text[1] - 0xDC00);
                 text++;
             }
-            writeUtf8(out, c);
+            writeUtf8(out, c == '\n' || c == '\r' ? ' ' : c);
         }
     }
     fputc('\n', out);

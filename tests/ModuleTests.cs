@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.IO;
+using System.Web;
 using CymeRio.OwlDotNetModule;
 using Xunit;
 
@@ -41,6 +42,22 @@ namespace Tests
 
             Assert.Equal(new[] { "SQL Commit()", "SQL Rollback()", "SQL UPDATE t SET a = 'é'" },
                 Array.FindAll(lines, line => line.StartsWith("SQL ")));
+        }
+
+        [Fact]
+        public void MapWithoutARequestWarnsAndUnmapOfAnUnmappedContextEndsNoWorker()
+        {
+            HttpApplication app = new HttpApplication();
+            bool mapped = true;
+
+            string[] lines = NativeCalls(() =>
+            {
+                mapped = CymeRioStartNotificationModule.mapContextToThread(app);
+                CymeRioStartNotificationModule.unmapContextFromThread(app, false);
+            });
+
+            Assert.False(mapped);
+            Assert.StartsWith("WARN CymeRioStartNotificationModule::mapContextToThread - ", Assert.Single(lines));
         }
     }
 }
